@@ -61,6 +61,7 @@ public class PlayFab_script : MonoBehaviour
 		inputFieldGo = transform.Find ("InputField").gameObject;
 		inputFieldCo = inputFieldGo.GetComponent<InputField>();
 		submitEvent = new InputField.SubmitEvent();
+		submitEvent.AddListener(SubmitName);
 		inputFieldGo.SetActive(false);
 
 		bigBtn = bigGo.GetComponent<Button>();
@@ -381,7 +382,6 @@ public class PlayFab_script : MonoBehaviour
         {
             state = "changeName";
             inputFieldGo.SetActive(true);
-            submitEvent.AddListener(SubmitName);
             inputFieldCo.onEndEdit = submitEvent; 
             inputFieldCo.Select();
             inputFieldCo.ActivateInputField ();
