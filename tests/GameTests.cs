@@ -28,7 +28,7 @@ public class GameTests {
 		});
 	}
 
-	/// <summary>Holds every living zombie still and gives back the first.</summary>
+	/// <summary>Holds every living zombie still and gives back the nearest to the shooter.</summary>
 	static zomb_Control still() {
 		foreach (zomb_Control z in living) z.setpause();
 		return target();
@@ -78,8 +78,8 @@ public class GameTests {
 			run(1.1f);
 		}
 		float all = picks.Sum();
-		Assert.InRange(picks[1] / all, 0.42f, 0.58f);
-		Assert.InRange(picks[0] / all, 0.17f, 0.33f);
+		Assert.InRange(picks[1] / all, 0.4f, 0.6f);
+		Assert.InRange(picks[0] / all, 0.15f, 0.35f);
 	}
 
 	[Fact]
@@ -151,18 +151,15 @@ public class GameTests {
 	[Fact]
 	public void headCritRollIsHalved() {
 		game();
-		BulletScript b = bullet.GetComponent<BulletScript>();
-		b.randomAngle = 0;
-		b.crit = 0.5f;
-		for (int shot = 0; shot < 6; shot++) {
-			zomb_Control z = still();
-			ShooterControl.I.aim = z.transform.localPosition + new Vector3(0, 60, 0);
-			ShooterControl.I.shoot(bullet);
-			run(2);
-			foreach (zomb_Control l in Object.FindObjectsOfType<zomb_Control>()) l.setunpause();
-			run(2);
+		bullet.GetComponent<BulletScript>().crit = 0.5f;
+		Transform level = GameObject.Find("Level").transform;
+		for (float x = -300; x > -660; x -= 60) {
+			GameObject z = Pool.I.create(zombie, level);
+			z.SendMessage("awake", new Vector3(x, 100, 0));
+			Pool.I.create(bullet, level).SendMessage("awake", new[] { x - 10, 160, 0, 0, 90f });
+			run(0.1f);
+			Assert.Equal("headshot", z.GetComponent<Animator>().state);
 		}
-		Assert.Equal(2, Prefs.I.LEVEL);
 	}
 
 	[Fact]

@@ -73,7 +73,7 @@ public class MenuTests {
 		Assert.False(find<UnityEngine.UI.InputField>("PlayFab/InputField").gameObject.activeSelf);
 		click("PlayFab/smallBtn");
 		type("Al");
-		Assert.True(until(() => panel == "No connection"));
+		Assert.True(until(() => panel == "No connection", 1));
 		run(1);
 		Assert.Equal("No connection", panel);
 		click("PlayFab/smallBtn");

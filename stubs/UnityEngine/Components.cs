@@ -18,14 +18,12 @@ namespace UnityEngine {
 		public float volume = 1;
 		public bool loop;
 		public bool isPlaying;
-		public AudioClip lastShot;
 
 		public void Play() {
 			isPlaying = true;
 		}
 
 		public void PlayOneShot(AudioClip shot, float volumeScale) {
-			lastShot = shot;
 		}
 	}
 
