@@ -341,18 +341,22 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void pauseHoldsZombiesShotsAndGrenades() {
+	public void pauseHoldsZombiesShotsGrenadesAndFires() {
 		game();
 		ShooterControl.I.aim = new Vector3(-500, 300, 0);
 		ShooterControl.I.shoot(bullet);
 		ShooterControl.I.shoot(grenade);
+		zomb_Control burning = living[0];
+		Pool.I.create(fire, burning.transform).SendMessage("awake", 100f);
 		click("pause");
 		Transform[] moving = living.Select(z => z.transform).Concat(new[] { Object.FindObjectsOfType<BulletScript>()[0].transform, Object.FindObjectsOfType<BulletGrenaScript>()[0].transform }).ToArray();
 		Vector3[] at = moving.Select(t => t.localPosition).ToArray();
 		run(0.5f);
 		Assert.Equal(at, moving.Select(t => t.localPosition));
+		Assert.True(burning.life);
 		click("pause");
 		run(0.2f);
 		Assert.All(moving, (t, i) => Assert.NotEqual(at[i], t.localPosition));
+		Assert.False(burning.life);
 	}
 }
