@@ -229,8 +229,9 @@ public static class Scenes {
 	/// <summary>What a Text shows, without the rich-text tags.</summary>
 	public static string shown(string path) => Regex.Replace(find<Text>(path).text, "</?color[^>]*>", "");
 
-	public static zomb_Control target() =>
-		Object.FindObjectsOfType<zomb_Control>().Where(z => z.life).OrderByDescending(z => z.transform.localPosition.x).FirstOrDefault();
+	public static zomb_Control[] living => Object.FindObjectsOfType<zomb_Control>().Where(z => z.life).ToArray();
+
+	public static zomb_Control target() => living.OrderByDescending(z => z.transform.localPosition.x).FirstOrDefault();
 
 	/// <summary>
 	/// Holds the gun on the nearest living zombie until the level ends; gives back the zombies killed.
@@ -238,15 +239,15 @@ public static class Scenes {
 	public static int play(GameObject weapon, System.Action<int> each = null, float seconds = 300) {
 		ShooterControl.I.bullet = weapon;
 		int level = Prefs.I.LEVEL, killed = 0;
-		zomb_Control[] living = new zomb_Control[0];
+		zomb_Control[] alive = new zomb_Control[0];
 		for (int f = 0; Prefs.I.LEVEL == level && f * dt < seconds; f++) {
 			zomb_Control z = target();
 			if (z != null) ShooterControl.I.aim = z.transform.localPosition;
 			ShooterControl.I.press = z != null;
 			each?.Invoke(f);
 			Host.frame(dt);
-			killed += living.Count(l => !l.life);
-			living = Object.FindObjectsOfType<zomb_Control>().Where(l => l.life).ToArray();
+			killed += alive.Count(l => !l.life);
+			alive = living;
 		}
 		return killed;
 	}

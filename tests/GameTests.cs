@@ -18,8 +18,6 @@ public class GameTests {
 		run(1.1f);
 	}
 
-	static zomb_Control[] living => Object.FindObjectsOfType<zomb_Control>().Where(z => z.life).ToArray();
-
 	static void clear() {
 		int level = Prefs.I.LEVEL;
 		until(() => {

@@ -30,7 +30,7 @@ namespace UnityEngine {
 			return copy;
 		}
 
-		public static T[] FindObjectsOfType<T>() where T : Component => Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+		public static T[] FindObjectsOfType<T>() where T : Component => Host.live<T>().ToArray();
 
 		static bool dead(Object o) => o is null || o.destroyed;
 		public static bool operator ==(Object a, Object b) => dead(a) ? dead(b) : !dead(b) && ReferenceEquals(a, b);
@@ -110,7 +110,7 @@ namespace UnityEngine {
 		public T AddComponent<T>() where T : Component, new() {
 			T c = new T();
 			attach(c);
-			if (c is MonoBehaviour b && activeInHierarchy) wake();
+			if (c is MonoBehaviour && activeInHierarchy) wake();
 			return c;
 		}
 
@@ -309,7 +309,7 @@ namespace UnityEngine {
 			Advertisement.shown = 0;
 		}
 
-		static List<T> live<T>() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
+		internal static List<T> live<T>() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
 
 		static bool on(Behaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 
