@@ -110,7 +110,7 @@ public class PlayFab_script : MonoBehaviour
 
     public void endLevelMode ()
     {
-        state = "update";
+        state = string.IsNullOrEmpty(PLAYFAB_ID) ? "notLogged" : "update";
         inGame = false;
         if (!string.IsNullOrEmpty(PLAYFAB_ID))
         {
@@ -187,7 +187,7 @@ public class PlayFab_script : MonoBehaviour
 		showText("", 0f, ".Retrieving.");
         // state still holds what failed before this re-login, so an interrupted save or rename is
         // resumed; otherwise the leaderboard is fetched.
-        if (state == "notsaved")
+        if (state == "notsaved" || state == "update")
         {
             if (state != "game")
             {
@@ -228,14 +228,14 @@ public class PlayFab_script : MonoBehaviour
 		};
 		PlayFabClientAPI.UpdatePlayerStatistics (request, 
             result => {
-                if (state == "update")
+                if (state == "update" || state == "notsaved")
                     getHiscoreInfo();
                 showText("saved!", 1f, "> " + USER_NAME + " <");
                 tries = 0;
             },
             error => {
-                // A level-end save keeps state update and fetches the leaderboard after re-login;
-                // any other save is marked notsaved so OnLoginSuccess resends levPassed.
+                // A level-end save keeps state update and any other save is marked notsaved;
+                // either way OnLoginSuccess resends levPassed after re-login.
                 if (state != "update")
                     state = "notsaved";
 
@@ -305,7 +305,7 @@ public class PlayFab_script : MonoBehaviour
         }
         if (state == "isleader")
         {
-            if (state != "game")
+            if (!inGame)
             {
                 showLoScore();
             }

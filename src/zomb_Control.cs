@@ -54,6 +54,7 @@ public class zomb_Control : MonoBehaviour {
         life = true;
         hurt = false;
         landed = false;
+        goBack = false;
         paused = false;
         makeDecision ();
     }
@@ -364,7 +365,8 @@ public class zomb_Control : MonoBehaviour {
         back *= (1f - getBackResist);
         while (t < 1f) {
             transform.localPosition = new Vector3 (Mathf.Lerp (oldPos.x, oldPos.x - back, t), oldPos.y, oldPos.z);
-            t += Time.deltaTime / (back * 0.01f);
+            if (!paused)
+                t += Time.deltaTime / (back * 0.01f);
             yield return null;
         }
         goBack = false;

@@ -220,9 +220,14 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void pushBackIsShortenedByResistance() {
+	public void pushBackIsShortenedByResistanceAndReachesAZombieReusedMidPush() {
 		game();
 		zomb_Control z = still();
+		z.getBack(100);
+		run(0.2f);
+		z.sleep();
+		z.baseSpeed = 0;
+		Pool.I.create(zombie, z.transform.parent).SendMessage("awake", z.transform.localPosition);
 		float x = z.transform.localPosition.x;
 		z.getBack(100);
 		run(1);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
@@ -90,20 +91,28 @@ public class MenuTests {
 	class Sample {
 		public DayOfWeek Day;
 		public DateTime When;
+		public DateTimeOffset At;
 		public TimeSpan Span;
 		public int? Count;
 	}
 
 	[Fact]
-	public void jsonWritesEnumsByNameDatesInTheThirdFormatAndSpansInSeconds() {
-		SimpleJsonInstance json = new SimpleJsonInstance();
-		DateTime when = new DateTime(2026, 12, 14, 1, 2, 3, 456, DateTimeKind.Utc);
-		string text = json.SerializeObject(new Sample { Day = DayOfWeek.Monday, When = when, Span = TimeSpan.FromSeconds(90.5), Count = 3 });
-		Assert.Equal("{\"Day\":\"Monday\",\"When\":\"2026-12-14T01:02:03.456Z\",\"Span\":90.5,\"Count\":3}", text);
-		Sample back = json.DeserializeObject<Sample>("{\"Day\":\"monday\",\"When\":\"2026-12-14T01:02:03Z\",\"Span\":\"90.5\",\"Count\":\"7\"}");
-		Assert.Equal(DayOfWeek.Monday, back.Day);
-		Assert.Equal(when.AddMilliseconds(-456), back.When);
-		Assert.Equal(TimeSpan.FromSeconds(90.5), back.Span);
-		Assert.Equal(7, back.Count);
+	public void jsonWritesEnumsByNameDatesInTheThirdFormatAndSpansInSecondsWhateverTheDeviceCulture() {
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fa-IR");
+		try {
+			SimpleJsonInstance json = new SimpleJsonInstance();
+			DateTime when = new DateTime(2026, 12, 14, 1, 2, 3, 456, DateTimeKind.Utc);
+			string text = json.SerializeObject(new Sample { Day = DayOfWeek.Monday, When = when, At = new DateTimeOffset(when), Span = TimeSpan.FromSeconds(90.5), Count = 3 });
+			Assert.Equal("{\"Day\":\"Monday\",\"When\":\"2026-12-14T01:02:03.456Z\",\"At\":\"2026-12-14T01:02:03.456Z\",\"Span\":90.5,\"Count\":3}", text);
+			Sample back = json.DeserializeObject<Sample>("{\"Day\":\"monday\",\"When\":\"2026-12-14T01:02:03Z\",\"At\":\"2026-12-14T01:02:03Z\",\"Span\":\"90.5\",\"Count\":\"7\"}");
+			Assert.Equal(DayOfWeek.Monday, back.Day);
+			Assert.Equal(when.AddMilliseconds(-456), back.When);
+			Assert.Equal(new DateTimeOffset(when.AddMilliseconds(-456)), back.At);
+			Assert.Equal(TimeSpan.FromSeconds(90.5), back.Span);
+			Assert.Equal(7, back.Count);
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }

@@ -41,14 +41,14 @@ namespace PlayFab.Json
                     DateTime res;
                     // If no format matches, control falls through to the base strategy instead of
                     // failing here.
-                    var didConvert = DateTime.TryParseExact(str, PlayFabUtil._defaultDateTimeFormats, System.Globalization.CultureInfo.CurrentCulture, PlayFabUtil.DateTimeStyles, out res);
+                    var didConvert = DateTime.TryParseExact(str, PlayFabUtil._defaultDateTimeFormats, System.Globalization.CultureInfo.InvariantCulture, PlayFabUtil.DateTimeStyles, out res);
                     if(didConvert)
                         return res; // Regular DateTime
                 }
                 else if (type == typeof(DateTimeOffset))
                 {
                     DateTimeOffset res;
-                    var didConvert = DateTimeOffset.TryParseExact(str, PlayFabUtil._defaultDateTimeFormats, System.Globalization.CultureInfo.CurrentCulture, PlayFabUtil.DateTimeStyles, out res);
+                    var didConvert = DateTimeOffset.TryParseExact(str, PlayFabUtil._defaultDateTimeFormats, System.Globalization.CultureInfo.InvariantCulture, PlayFabUtil.DateTimeStyles, out res);
                     if (didConvert)
                         return res; // Regular DateTimeOffset
                 }
@@ -57,7 +57,7 @@ namespace PlayFab.Json
                     double res;
                     // A TimeSpan travels as seconds, matching TotalSeconds on write: "90.5"
                     // becomes 1 minute 30.5 seconds.
-                    if (double.TryParse(str, out res))
+                    if (double.TryParse(str, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out res))
                         return TimeSpan.FromSeconds(res);
                 }
 
@@ -76,12 +76,12 @@ namespace PlayFab.Json
                 {
                     // Written with the third entry of the format list, which the reader accepts
                     // because it tries the whole list.
-                    output = ((DateTime)input).ToString(PlayFabUtil._defaultDateTimeFormats[2], System.Globalization.CultureInfo.CurrentCulture);
+                    output = ((DateTime)input).ToString(PlayFabUtil._defaultDateTimeFormats[2], System.Globalization.CultureInfo.InvariantCulture);
                     return true;
                 }
                 else if (input is DateTimeOffset)
                 {
-                    output = ((DateTimeOffset)input).ToString(PlayFabUtil._defaultDateTimeFormats[2], System.Globalization.CultureInfo.CurrentCulture);
+                    output = ((DateTimeOffset)input).ToString(PlayFabUtil._defaultDateTimeFormats[2], System.Globalization.CultureInfo.InvariantCulture);
                     return true;
                 }
                 else if (input is TimeSpan)
