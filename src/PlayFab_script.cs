@@ -78,11 +78,10 @@ public class PlayFab_script : MonoBehaviour
         // account even if the device name or graphics values change.
         if (string.IsNullOrEmpty(Prefs.I.USER_ID))
         {
-		    USER_ID = SystemInfo.deviceUniqueIdentifier.ToString ();
-            int lenD = USER_ID.Length;
+		    USER_ID = SystemInfo.deviceUniqueIdentifier;
 		    USER_ID += SystemInfo.graphicsDeviceVendorID.ToString ();
 		    USER_ID += SystemInfo.graphicsDeviceID.ToString ();
-		    USER_ID += SystemInfo.deviceName.ToString ();
+		    USER_ID += SystemInfo.deviceName;
             Prefs.I.USER_ID = USER_ID;
             Prefs.I.save();
         }
