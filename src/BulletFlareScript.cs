@@ -68,9 +68,9 @@ public class BulletFlareScript : MonoBehaviour {
 		if(active && !paused){
 			// A trail piece spawns every trailVolume seconds, so 0.05 gives about 20 a second.
 			if(tim >= trailVolume){
-				GameObject go = trails[Random.Range(0, trails.Length)];
-				GameObject a = Pool.I.create(go, transform.parent);
-				a.SendMessage("awake", transform.localPosition);
+				GameObject trail = trails[Random.Range(0, trails.Length)];
+				GameObject piece = Pool.I.create(trail, transform.parent);
+				piece.SendMessage("awake", transform.localPosition);
 				tim = 0;
 			} else {
 				tim += Time.deltaTime;

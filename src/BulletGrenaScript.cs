@@ -32,8 +32,7 @@ public class BulletGrenaScript : MonoBehaviour {
 	}
 	void explode(){
 		GameObject go = Pool.I.create(ex, transform.parent);
-		Vector3 mpos = transform.localPosition;
-		go.SendMessage("awake", mpos);
+		go.SendMessage("awake", transform.localPosition);
 		sleep();
 	}
 	public void setpause(){

@@ -74,9 +74,9 @@ public class BulletRocketScript : MonoBehaviour {
 		if (active && !paused) {
 			// A trail piece is spawned every 0.05 s of unpaused flight, not every frame.
 			if (tim >= trailVolume) {
-				GameObject tr = trails[Random.Range(0, trails.Length)];
-				GameObject t = Pool.I.create(tr, transform.parent);
-				t.SendMessage("awake", transform.localPosition);
+				GameObject trail = trails[Random.Range(0, trails.Length)];
+				GameObject piece = Pool.I.create(trail, transform.parent);
+				piece.SendMessage("awake", transform.localPosition);
 				tim = 0;
 			} else {
 				tim += Time.deltaTime;
@@ -111,9 +111,8 @@ public class BulletRocketScript : MonoBehaviour {
 	}
 
 	private void explode() {
-		GameObject w = Pool.I.create(ex, transform.parent);
-		Vector3 v = transform.localPosition;
-		w.SendMessage("awake", v);
+		GameObject go = Pool.I.create(ex, transform.parent);
+		go.SendMessage("awake", transform.localPosition);
 		sleep();
 	}
 }

@@ -64,14 +64,14 @@ public class BulletScript : MonoBehaviour {
 	void OnTriggerStay2D(Collider2D coll) {
 		if (active && !paused) {
 			
-			float crit2 = 0;
+			float critDamage = 0;
 			if (coll.gameObject.tag == "headCollider") {
 				// On the head the roll is halved, so crit 0.3 hits on 60% of shots. With damage 1
 				// and critMult 2, a crit deals 3.
 				if (Random.value/2 < crit) {
-					crit2 = damage*critMult;
+					critDamage = damage*critMult;
 				}
-				coll.transform.parent.SendMessage("shootOnHead", damage+crit2);
+				coll.transform.parent.SendMessage("shootOnHead", damage+critDamage);
 				// Push-back is sent after the damage, using this bullet's getBack value.
 				coll.transform.parent.SendMessage("getBack", getBack);
 				sleep();
@@ -79,25 +79,25 @@ public class BulletScript : MonoBehaviour {
 				if (coll.gameObject.tag == "bodyCollider") {
 				// On other parts the chance equals crit, so 0.3 means 30%.
 				if (Random.value < crit) {
-					crit2 = damage*critMult;
+					critDamage = damage*critMult;
 				}
-				coll.transform.parent.SendMessage("shootOnBody", damage+crit2);
+				coll.transform.parent.SendMessage("shootOnBody", damage+critDamage);
 				coll.transform.parent.SendMessage("getBack", getBack);
 				sleep();
 			} else
 				if (coll.gameObject.tag == "legsCollider") {
 				if (Random.value < crit) {
-					crit2 = damage*critMult;
+					critDamage = damage*critMult;
 				}
-				coll.transform.parent.SendMessage("shootOnLegs", damage+crit2);
+				coll.transform.parent.SendMessage("shootOnLegs", damage+critDamage);
 				coll.transform.parent.SendMessage("getBack", getBack);
 				sleep();
 			} else
 				if (coll.gameObject.tag == "advCollider") {
 				if (Random.value < crit) {
-					crit2 = damage*critMult;
+					critDamage = damage*critMult;
 				}
-				coll.transform.parent.SendMessage("shootOnAdvanced", damage+crit2);
+				coll.transform.parent.SendMessage("shootOnAdvanced", damage+critDamage);
 				coll.transform.parent.SendMessage("getBack", getBack);
 				sleep();
 			} else
