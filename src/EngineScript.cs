@@ -105,13 +105,13 @@ public class EngineScript : MonoBehaviour {
 		// At least one spawn must be registered, since spawns[0] is read unconditionally.
 		if (numOfZombs > 0) {
 			float rnd = Random.Range(0, allSpawnWeights);
-			float tmp = 0;
+			float weightSum = 0;
 			Vector3 vec = spawns[0];
 			// Weighted pick. With weights 1 and 3, a roll up to 1 selects the first spawn and a
 			// roll above 1 the second.
 			for (int i = 0; i < spawns.Count; i++) {
-				tmp += spawns[i].z;
-				if (rnd <= tmp) {
+				weightSum += spawns[i].z;
+				if (rnd <= weightSum) {
 					vec = spawns[i];
 					break;
 				}
@@ -175,8 +175,7 @@ public class EngineScript : MonoBehaviour {
 			// toRate stops at 8, so from the ninth clear onward the prompt is offered each time
 			// while unrated on mobile.
 			if (toRate == timeToRate) {
-				if (Prefs.I.RATED == 0 &&
-					(Application.isMobilePlatform)) {
+				if (Prefs.I.RATED == 0 && Application.isMobilePlatform) {
 					HUD.I.showRate();
 				}
 			} else {
