@@ -109,11 +109,15 @@ public class PlayFab_script : MonoBehaviour
 
     public void endLevelMode ()
     {
-        state = string.IsNullOrEmpty(PLAYFAB_ID) ? "notLogged" : "update";
+        state = "update";
         inGame = false;
         if (!string.IsNullOrEmpty(PLAYFAB_ID))
         {
             updateUserStatistics(Prefs.I.LEVELS_PASSED);
+        }
+        else
+        {
+            state = "notLogged";
         }
     }
 
